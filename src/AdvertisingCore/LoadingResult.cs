@@ -1,0 +1,9 @@
+namespace Cyvatix.AdvertisingCore
+{
+   public enum LoadingResult
+   {
+      Success,
+      NoConnection,
+      NoAdvertising
+   }
+}
