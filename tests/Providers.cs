@@ -20,17 +20,44 @@ namespace Tests
       public bool Succeeds = true;
 
       public event EventHandler<ActionResultEventArgs> BannerShowResult;
+
       public event EventHandler<ActionResultEventArgs> InterstitialLoadResult;
+
       public event EventHandler<ActionResultEventArgs> InterstitialShowResult;
+
       public event EventHandler<ActionResultEventArgs> VideoLoadResult;
+
       public event EventHandler<ActionResultEventArgs> VideoShowResult;
 
-      public void ShowBanner(string alias) { Answer(BannerShowResult, "ShowBanner", alias); }
-      public void HideBanner(string alias) { Log.Add(GetType().Name + ".HideBanner"); }
-      public void LoadInterstitial(string alias) { Answer(InterstitialLoadResult, "LoadInterstitial", alias); }
-      public void ShowInterstitial(string alias) { Answer(InterstitialShowResult, "ShowInterstitial", alias); }
-      public void LoadVideo(string alias) { Answer(VideoLoadResult, "LoadVideo", alias); }
-      public void ShowVideo(string alias) { Answer(VideoShowResult, "ShowVideo", alias); }
+      public void ShowBanner(string alias)
+      {
+         Answer(BannerShowResult, "ShowBanner", alias);
+      }
+
+      public void HideBanner(string alias)
+      {
+         Log.Add(GetType().Name + ".HideBanner");
+      }
+
+      public void LoadInterstitial(string alias)
+      {
+         Answer(InterstitialLoadResult, "LoadInterstitial", alias);
+      }
+
+      public void ShowInterstitial(string alias)
+      {
+         Answer(InterstitialShowResult, "ShowInterstitial", alias);
+      }
+
+      public void LoadVideo(string alias)
+      {
+         Answer(VideoLoadResult, "LoadVideo", alias);
+      }
+
+      public void ShowVideo(string alias)
+      {
+         Answer(VideoShowResult, "ShowVideo", alias);
+      }
 
       private void Answer(EventHandler<ActionResultEventArgs> handler, string call, string alias)
       {
