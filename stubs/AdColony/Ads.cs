@@ -28,7 +28,7 @@ namespace AdColony
          m_zoneIds.Clear();
          m_zoneIds.AddRange(zoneIds);
 
-         var zones = m_zoneIds.ConvertAll((string zoneId) => { return new Zone(zoneId); });
+         var zones = m_zoneIds.ConvertAll((string zoneId) => { return new Zone(); });
 
          if (OnConfigurationCompleted != null)
          {
@@ -78,12 +78,9 @@ namespace AdColony
 
    public class Zone
    {
-      internal Zone(string zoneId)
+      internal Zone()
       {
-         ZoneId = zoneId;
       }
-
-      internal string ZoneId { get; private set; }
    }
 
    public class InterstitialAd
