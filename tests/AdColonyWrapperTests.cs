@@ -68,6 +68,29 @@ namespace Tests
       }
 
       [Fact]
+      public void LoadVideoThatTimedOutIgnoresTheLateAnswer()
+      {
+         var loads = new List<bool>();
+         m_wrapper.VideoLoadResult += (sender, e) => { loads.Add(e.Success); };
+         m_manager.Connect();
+
+         // With no time to wait, the load times out before the SDK answers.
+         var timeout = AdvertisingManager.TIMEOUT;
+         AdvertisingManager.TIMEOUT = 0;
+
+         try
+         {
+            m_manager.LoadVideo("plain");
+         }
+         finally
+         {
+            AdvertisingManager.TIMEOUT = timeout;
+         }
+
+         Assert.False(Assert.Single(loads));
+      }
+
+      [Fact]
       public void ShowVideoSucceedsOnceForEachLoadedAd()
       {
          var shows = new List<bool>();

@@ -19,7 +19,7 @@ namespace Tests
             m_manager.RegisterVideo(provider);
          }
 
-         m_manager.SetBannerPriority(new[] { "Second" });
+         m_manager.SetBannerPriority(new[] { "Unknown", "Second", "First" });
          m_manager.SetInterstitialPriority(new[] { "Second", "First" });
          m_manager.SetVideoPriority(new[] { "Second" });
          m_manager.Connect();
@@ -136,10 +136,17 @@ namespace Tests
          m_manager.LoadVideo("bonus");
          m_manager.ShowVideo("bonus");
 
-         Assert.Equal(new[] { LoadingResult.NoConnection, LoadingResult.Success, LoadingResult.NoAdvertising }, loads);
+         // Connecting again after the load fell back to Second, which no longer connects.
+         second.Succeeds = true;
+         m_manager.LoadVideo("bonus");
+         second.Connects = false;
+         m_manager.Connect();
+         m_manager.ShowVideo("bonus");
+
+         Assert.Equal(new[] { LoadingResult.NoConnection, LoadingResult.Success, LoadingResult.NoAdvertising, LoadingResult.Success }, loads);
          Assert.Equal("Нет подключенной площадки для показа видео рекламы", shows[0].Message);
-         Assert.Equal(new[] { false, true, false }, shows.ConvertAll((ActionResultEventArgs e) => { return e.Success; }));
-         Assert.Equal(new[] { "First.LoadVideo", "Second.LoadVideo", "Second.ShowVideo", "Second.LoadVideo", "First.ShowVideo" }, m_log);
+         Assert.Equal(new[] { false, true, false, false }, shows.ConvertAll((ActionResultEventArgs e) => { return e.Success; }));
+         Assert.Equal(new[] { "First.LoadVideo", "Second.LoadVideo", "Second.ShowVideo", "Second.LoadVideo", "First.ShowVideo", "First.LoadVideo", "Second.LoadVideo", "First.Connect", "Second.Connect", "First.ShowVideo" }, m_log);
       }
    }
 }

@@ -81,10 +81,12 @@ namespace Cyvatix.AdColonyWrapper
          var appOptions = new AppOptions();
          appOptions.AdOrientation = AdOrientationType.AdColonyOrientationPortrait;
 
-         // A handler is added on every non-connected call and never removed, so a repeated Connect
-         // can raise ConnectResult more than once per configuration answer.
-         Ads.OnConfigurationCompleted += (zones_) =>
+         // The handler removes itself on the answer or the timeout, so a repeated Connect raises
+         // ConnectResult once per configuration answer.
+         Action<List<Zone>> onConfigurationCompleted = null;
+         onConfigurationCompleted = (zones_) =>
          {
+            Ads.OnConfigurationCompleted -= onConfigurationCompleted;
             _connectResponse = true;
 
             // Configuration counts as success only when the SDK returns at least one zone; a null
@@ -102,11 +104,13 @@ namespace Cyvatix.AdColonyWrapper
                ConnectResult.SafeInvoke(this, new ResultEventArgs(false, string.Empty));
             }
          };
+         Ads.OnConfigurationCompleted += onConfigurationCompleted;
 
          // The timer polls once a second, so the timeout fires within TIMEOUT seconds (30 by
          // default) only if no configuration answer arrived in that time.
          _coroutineQueue.Enqueue(Timer(AdvertisingManager.TIMEOUT, () =>
             {
+               Ads.OnConfigurationCompleted -= onConfigurationCompleted;
                ConnectResult.SafeInvoke(this, new ResultEventArgs(false, "Timeout."));
             }));
 
@@ -273,21 +277,24 @@ namespace Cyvatix.AdColonyWrapper
 
          public void Load()
          {
-            // The SDK callbacks are global, so while several wrappers load at once each may
-            // receive another zone's result.
+            // The SDK callbacks are global, so while several wrappers load at once each keeps only
+            // an ad of its own zone; a failure names no zone and reaches every loading wrapper.
             Ads.OnRequestInterstitial += OnRequestInterstitial;
             Ads.OnRequestInterstitialFailed += OnRequestInterstitialFailed;
 
+            // Cleared before the timer is queued, because the timer checks it before its first
+            // one-second wait.
+            _isResponsed = false;
             _coroutineQueue.Enqueue(LoadingTimer(AdvertisingManager.TIMEOUT, () =>
             {
+               Ads.OnRequestInterstitial -= OnRequestInterstitial;
+               Ads.OnRequestInterstitialFailed -= OnRequestInterstitialFailed;
+
                _parent.VideoLoadResult.SafeInvoke(_parent, new ActionResultEventArgs(false, _settings.Alias, string.Empty));
 
                Debug.LogWarning(string.Format("Истекло время ожидания загрузки видео рекламы с псевдонимом '{0}'.", _settings.Alias));
             }));
 
-            // Cleared after the timer is queued; the timer's first check happens before its first
-            // one-second wait.
-            _isResponsed = false;
             var options = new AdOptions() { ShowPrePopup = false, ShowPostPopup = false };
             Ads.RequestInterstitialAd(_settings.ZoneId, options);
          }
@@ -311,6 +318,11 @@ namespace Cyvatix.AdColonyWrapper
 
          private void OnRequestInterstitial(InterstitialAd ad)
          {
+            if (ad.ZoneId != _settings.ZoneId)
+            {
+               return;
+            }
+
             _ad = ad;
             _isResponsed = true;
 

@@ -83,6 +83,11 @@ namespace Cyvatix.AdvertisingCore
          m_connectionInterstitialIndex = 0;
          m_connectionVideoIndex = 0;
 
+         // The lists below are rebuilt and may come out shorter, so fallback starts from the first.
+         m_currentBannerIndex = 0;
+         m_currentInterstitialIndex = 0;
+         m_currentVideoIndex = 0;
+
          m_connectionBannersList = new List<IBanner>();
          m_connectionInterstitialsList = new List<IInterstitial>();
          m_connectionVideosList = new List<IVideo>();
@@ -317,8 +322,7 @@ namespace Cyvatix.AdvertisingCore
             var item = priorities[i];
             var index = m_registeredBannersList.FindIndex((IBanner banner) => { return banner.GetType().Name == item; });
 
-            // A match already at index 0 is left where it is.
-            if (index > 0)
+            if (index >= 0)
             {
                m_registeredBannersList.Move(index, i);
             }
@@ -413,7 +417,7 @@ namespace Cyvatix.AdvertisingCore
             var item = priorities[i];
             var index = m_registeredInterstitialsList.FindIndex((IInterstitial inter) => { return inter.GetType().Name == item; });
 
-            if (index > 0)
+            if (index >= 0)
             {
                m_registeredInterstitialsList.Move(index, i);
             }
@@ -523,7 +527,7 @@ namespace Cyvatix.AdvertisingCore
             var item = priorities[i];
             var index = m_registeredVideosList.FindIndex((IVideo video) => { return video.GetType().Name == item; });
 
-            if (index > 0)
+            if (index >= 0)
             {
                m_registeredVideosList.Move(index, i);
             }

@@ -90,7 +90,7 @@ namespace AdColony
          ZoneId = zoneId;
       }
 
-      internal string ZoneId { get; private set; }
+      public string ZoneId { get; private set; }
 
       public bool Expired { get; internal set; }
    }
