@@ -8,7 +8,6 @@ using Cyvatix.Core;
 using Cyvatix.Tools;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Pause = System.Action;
 
 namespace Cyvatix.AdColonyWrapper
 {
@@ -217,7 +216,7 @@ namespace Cyvatix.AdColonyWrapper
       /// Counts whole seconds: with delay 30 the loop yields at most 30 times, checking
       /// _connectResponse before each wait and once more at the end.
       /// </summary>
-      private IEnumerator Timer(int delay, Pause timeoutAction)
+      private IEnumerator Timer(int delay, Action timeoutAction)
       {
          var queue = 0;
          while (queue < delay && _connectResponse == false)
@@ -376,7 +375,7 @@ namespace Cyvatix.AdColonyWrapper
             _parent.VideoShowResult.SafeInvoke(_parent, new ActionResultEventArgs(isSuccess, _settings.Alias, string.Empty));
          }
 
-         private IEnumerator LoadingTimer(int delay, Pause timeoutAction)
+         private IEnumerator LoadingTimer(int delay, Action timeoutAction)
          {
             var queue = 0;
             while (queue < delay && _isResponsed == false)
