@@ -218,10 +218,10 @@ namespace Cyvatix.AdColonyWrapper
       /// </summary>
       private IEnumerator Timer(int delay, Action timeoutAction)
       {
-         var queue = 0;
-         while (queue < delay && _connectResponse == false)
+         var seconds = 0;
+         while (seconds < delay && _connectResponse == false)
          {
-            ++queue;
+            ++seconds;
 
             yield return new WaitForSeconds(1f);
          }
@@ -377,10 +377,10 @@ namespace Cyvatix.AdColonyWrapper
 
          private IEnumerator LoadingTimer(int delay, Action timeoutAction)
          {
-            var queue = 0;
-            while (queue < delay && _isResponsed == false)
+            var seconds = 0;
+            while (seconds < delay && _isResponsed == false)
             {
-               ++queue;
+               ++seconds;
 
                yield return new WaitForSeconds(1f);
             }
