@@ -83,14 +83,14 @@ namespace Cyvatix.AdColonyWrapper
          // The handler removes itself on the answer or the timeout, so a repeated Connect raises
          // ConnectResult once per configuration answer.
          Action<List<Zone>> onConfigurationCompleted = null;
-         onConfigurationCompleted = (zones_) =>
+         onConfigurationCompleted = (zones) =>
          {
             Ads.OnConfigurationCompleted -= onConfigurationCompleted;
             _connectResponse = true;
 
             // Configuration counts as success only when the SDK returns at least one zone; a null
             // or empty zone list is reported as a failure.
-            if (zones_ != null && zones_.Count > 0)
+            if (zones != null && zones.Count > 0)
             {
                m_isConnected = true;
 
